@@ -267,8 +267,8 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
             // 添加朝向控制
             Billboard billboard = canvasGO.AddComponent<Billboard>();
             // Billboard repositions the canvas every LateUpdate from the parent's position plus
-            // this offset, overriding localPosition. worldOffset is copied once here, so later
-            // changes to the field do not reach it.
+            // this offset, overriding localPosition. worldOffset is copied once here, so a later
+            // change to the field must be handed to the billboard too.
             billboard.offset = worldOffset;
             CreateHealthText(canvas.transform);
         }
@@ -343,8 +343,8 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
 
             Debug.DrawLine(transform.position, transform.position + worldOffset, Color.green);
             
-            UpdateHealthDisplay();
             UpdateCanvasVisibility();
+            UpdateHealthDisplay();
         }
 
         void UpdateCanvasVisibility() {
@@ -355,8 +355,6 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
             
             // 淡出效果
             foreground.color = new(healthColor.r, healthColor.g, healthColor.b, alpha);
-            // This colour assignment runs after UpdateHealthDisplay, so it replaces the low-health
-            // blink colour each frame with the plain health colour.
             background.color = new(backgroundColor.r, backgroundColor.g, backgroundColor.b, alpha * 0.8f);
         }
 
@@ -475,6 +473,7 @@ public static class Patch
                 
                 // 根据敌人高度计算偏移
                 bar.worldOffset = new Vector3(0, GetEnemyHeight(__instance), 0);
+                bar.canvas.GetComponent<EnemyHealthBar.Billboard>().offset = bar.worldOffset;
                 Plugin.Logger.LogInfo("初始化血条：" + __instance.name);
             }
         }

@@ -217,7 +217,7 @@ namespace REPO_SpawnEnemy
             GUILayout.BeginHorizontal();
             GUILayout.Label("输入怪物编号:",customLabelStyle);
             textFieldValue = GUILayout.TextField(textFieldValue,customTextFieldStyle, GUILayout.Width(200), GUILayout.Height(30));
-            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:面前生成 ×:随机位置");
+            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:随机位置 ×:面前生成");
             if (GUILayout.Button("生成敌人", customButtonStyle))
             {
                 // 尝试将输入的值转换为整数
@@ -297,7 +297,7 @@ namespace REPO_SpawnEnemy
             GUILayout.BeginHorizontal();
             GUILayout.Label("Enter the enemy number:", customLabelStyle);
             textFieldValue = GUILayout.TextField(textFieldValue, customTextFieldStyle, GUILayout.Width(200), GUILayout.Height(30));
-            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:Spawn in front ×:Spawn Random Pos");
+            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:Spawn Random Pos ×:Spawn in front");
             if (GUILayout.Button("Spawn enemy", customButtonStyle))
             {
                 // 尝试将输入的值转换为整数

@@ -9,6 +9,7 @@ using System.IO;
 /// BepInEx plugin whose only job is to load the item bundle and register each prefab with REPOLib
 /// as a valuable for the listed level pools.
 /// </summary>
+[BepInPlugin("MilaDex.WesleysItems", "Wesleys Items", "1.0.0")]
 public class WesleysItems : BaseUnityPlugin
 {
     private void Awake()
