@@ -10,7 +10,12 @@ static class Host
 {
     public static string NewDirectory() => Directory.CreateTempSubdirectory("host").FullName;
 
-    public static string Run(params string[] commands) => RunIn(NewDirectory(), commands);
+    public static string Run(params string[] commands)
+    {
+        var directory = NewDirectory();
+        try { return RunIn(directory, commands); }
+        finally { Directory.Delete(directory, true); }
+    }
 
     public static string RunIn(string directory, params string[] commands)
     {
