@@ -87,8 +87,8 @@ namespace BepInEx.Configuration
             foreach (var line in File.ReadAllLines(path).Select(l => l.Trim()))
             {
                 if (line.StartsWith('[')) section = line.Trim('[', ']');
-                else if (!line.StartsWith('#') && line.Contains('='))
-                    stored[section + "/" + line.Split('=')[0].Trim()] = line[(line.IndexOf('=') + 1)..].Trim();
+                else if (!line.StartsWith('#') && line.Split('=', 2) is [var key, var value])
+                    stored[section + "/" + key.Trim()] = value.Trim();
             }
         }
 

@@ -117,7 +117,8 @@ namespace UnityEngine
 
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
         {
-            if (texts.Contains(GUI.clicked)) selected = Array.IndexOf(texts, GUI.clicked);
+            var clicked = Array.IndexOf(texts, GUI.clicked);
+            if (clicked >= 0) selected = clicked;
             GUI.Draw("tabs: " + string.Join(" | ", texts.Select((t, i) => i == selected ? $">{t}<" : t)));
             return selected;
         }
