@@ -145,7 +145,7 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
 
         private void Cleanup()
         {
-            if (targetEnemy != null)
+            if ((object)targetEnemy != null)
             {
                 activeTexts.Remove(targetEnemy);
             }
@@ -214,6 +214,7 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
         private Image background;
         private EnemyHealth enemyHealth;
         private TMPro.TextMeshProUGUI healthText;
+        private readonly List<Object> barAssets = new();
         void Awake()
         {
             enemyHealth = GetComponent<EnemyHealth>(); // 获取关联的EnemyHealth组件
@@ -319,6 +320,8 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
             // A one-pixel white texture so the Image colour alone decides the fill colour; Filled
             // type needs a sprite to work.
             img.sprite = Sprite.Create(texture, new Rect(0, 0, 1, 1), Vector2.zero);
+            barAssets.Add(texture);
+            barAssets.Add(img.sprite);
             img.color = color;
             
             RectTransform rect = element.GetComponent<RectTransform>();
@@ -387,6 +390,7 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
                 Debug.Log("销毁血条：" + enemyHealth.name);
                 Destroy(canvas.gameObject);
             }
+            barAssets.ForEach(Destroy);
         }
 
         public class Billboard : MonoBehaviour
