@@ -237,7 +237,7 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
             UpdateHealthDisplay();
             UpdateCanvasVisibility();
         }
-        private void DestroyHealthBar()
+        private void HideHealthBar()
         {
             _isActive = false;
             canvas.gameObject.SetActive(false);
@@ -340,7 +340,7 @@ public class WorldSpaceUIDamageText : WorldSpaceUIChild
             // 检查是否超过5秒未受击
             if (Time.time - _lastDamageTime > 5f)
             {
-                DestroyHealthBar();
+                HideHealthBar();
                 return;
             }
 
@@ -467,7 +467,7 @@ public static class Patch
 
     [HarmonyPostfix]
     [HarmonyPatch(typeof(EnemyHealth), "Awake")]
-    private static void PostStart(EnemyHealth __instance)
+    private static void OnAwake(EnemyHealth __instance)
     {
         try
         {
@@ -507,7 +507,7 @@ internal class BigMessageUIPatch
             // While the timer is positive it drains at half speed and the original Update is
             // skipped; e.g. a 2 s timer lasts 4 s. Returning false also skips the original's own
             // display and hiding logic for that frame.
-            ___bigMessageTimer -= Time.deltaTime * (0.5f);
+            ___bigMessageTimer -= Time.deltaTime * 0.5f;
             return false;
         }
         return true;
@@ -521,7 +521,7 @@ internal class BigMessageUIPatch
 
         [HarmonyPrefix]
         [HarmonyPatch("StateActive")]
-        static void Postfix_MissionText()
+        static void Prefix_MissionText()
         {
             // Static flag: the message shows once per game session, not once per extraction point
             // or level.
