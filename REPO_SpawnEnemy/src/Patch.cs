@@ -10,7 +10,7 @@ namespace REPO_SpawnEnemy
     public class Patch
     {
         [HarmonyPatch(typeof(PlayerController))]
-        public static class StatsManagerPatch
+        public static class PlayerControllerPatch
         {
             [HarmonyPostfix]
             [HarmonyPatch("Awake")]

@@ -4,7 +4,7 @@
  * second, and OnGUI reads that cache each frame. The window routes to a Chinese page, an English
  * page or an info page that numbers the entries of the difficulty-3 enemy list. The number typed
  * on either language page indexes that same list in TrySpawnEnemy, which picks a position and
- * hands off to SpawnEnemy. fontSize, debugText, textFieldValue and SpwanRandomPos are shared by
+ * hands off to SpawnEnemy. fontSize, debugText, textFieldValue and SpawnRandomPos are shared by
  * both language pages, so a change on one shows on the other.
  */
 using BepInEx.Configuration;
@@ -61,7 +61,7 @@ namespace REPO_SpawnEnemy
         /// When true, TrySpawnEnemy uses the level path point farthest from the level generator.
         /// When false, it uses a point 2 units ahead of the main camera.
         /// </summary>
-        private bool SpwanRandomPos = false;
+        private bool SpawnRandomPos = false;
         /// <summary>
         /// This is the index of the page tab: 0 for the Chinese page, 1 for the English page, 2 for
         /// the enemy number list.
@@ -217,7 +217,7 @@ namespace REPO_SpawnEnemy
             GUILayout.BeginHorizontal();
             GUILayout.Label("输入怪物编号:",customLabelStyle);
             textFieldValue = GUILayout.TextField(textFieldValue,customTextFieldStyle, GUILayout.Width(200), GUILayout.Height(30));
-            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:随机位置 ×:面前生成");
+            SpawnRandomPos = GUILayout.Toggle(SpawnRandomPos, "√:随机位置 ×:面前生成");
             if (GUILayout.Button("生成敌人", customButtonStyle))
             {
                 // 尝试将输入的值转换为整数
@@ -297,7 +297,7 @@ namespace REPO_SpawnEnemy
             GUILayout.BeginHorizontal();
             GUILayout.Label("Enter the enemy number:", customLabelStyle);
             textFieldValue = GUILayout.TextField(textFieldValue, customTextFieldStyle, GUILayout.Width(200), GUILayout.Height(30));
-            SpwanRandomPos = GUILayout.Toggle(SpwanRandomPos, "√:Spawn Random Pos ×:Spawn in front");
+            SpawnRandomPos = GUILayout.Toggle(SpawnRandomPos, "√:Spawn Random Pos ×:Spawn in front");
             if (GUILayout.Button("Spawn enemy", customButtonStyle))
             {
                 // 尝试将输入的值转换为整数
@@ -338,14 +338,14 @@ namespace REPO_SpawnEnemy
         /// </summary>
         private void WindowsFunc_ENEMY() //敌人编号
         {
-            int level = 0;
+            int index = 0;
             string enemyList = "怪物编号/Enemy List ";
             foreach (EnemySetup enemy in EnemyDirector.instance.enemiesDifficulty3)
             {              
                 // For example, the third setup in the list shows as [2] followed by the name of
                 // its first prefab.
-                enemyList += $"\n[{level}]{enemy.spawnObjects[0].name}";
-                level += 1;
+                enemyList += $"\n[{index}]{enemy.spawnObjects[0].name}";
+                index += 1;
             }
             GUILayout.Label(enemyList, customLabelStyle);
             GUILayout.Label("After the enemy is generated, it will be automatically initialized and teleported to the spawn point. You can click \"TP here\" to teleport the enemy to facilitate debugging. \n 生成敌人后,敌人会自动初始化并传送到出生点,可以点'来'将怪物传送过来方便调试", customLabelStyle);
@@ -366,8 +366,8 @@ namespace REPO_SpawnEnemy
 
             // Only the difficulty-3 list is indexed, which matches the numbering on the info page.
             EnemySetup enemySetup = EnemyDirector.instance.enemiesDifficulty3[num];
-            Vector3 pos = new Vector3();
-            if (SpwanRandomPos) //随机生成
+            Vector3 pos;
+            if (SpawnRandomPos) //随机生成
             {
                 // This linear scan keeps the level path point farthest from the generator's
                 // transform. On a tie the earlier point is kept, because the test is strictly
