@@ -16,13 +16,13 @@ internal class PhysGrabCartPatch
     {
         if (!SemiFunc.RunIsShop() && PlayerControllerPatch.isGrab)
         {
-            FieldInfo fieldName = AccessTools.Field(typeof(PlayerAvatar), "playerName");
+            FieldInfo playerNameField = AccessTools.Field(typeof(PlayerAvatar), "playerName");
             // playerName is read by reflection because it is not accessed directly here.
-            var value = fieldName.GetValue(PlayerControllerPatch.grabHead.playerAvatar);
+            var playerName = playerNameField.GetValue(PlayerControllerPatch.grabHead.playerAvatar);
 
             PlayerHealth health = PlayerController.instance.playerAvatarScript.playerHealth;
-            FieldInfo healthType = AccessTools.Field(typeof(PlayerHealth), "health");
-            var healthValue = (int)healthType.GetValue(health);
+            FieldInfo healthField = AccessTools.Field(typeof(PlayerHealth), "health");
+            var healthValue = (int)healthField.GetValue(health);
 
             var cost = ConfigManager.hpCost.Value;
             var key = ConfigManager.reviveKey.Value;
@@ -31,13 +31,11 @@ internal class PhysGrabCartPatch
             // still shows the prompt.
             if (healthValue < cost)
             {
-                var color = new Color(1, 0, 0);
-                ItemInfoExtraUI.instance.ItemInfoText($"Your HP is below {cost}", color);
+                ItemInfoExtraUI.instance.ItemInfoText($"Your HP is below {cost}", Color.red);
             }
             else
             {
-                var color = new Color(0.2f, 0.8f, 0.1f);
-                ItemInfoExtraUI.instance.ItemInfoText($"Press [{key}] to revive {value} with {cost} HP", color);
+                ItemInfoExtraUI.instance.ItemInfoText($"Press [{key}] to revive {playerName} with {cost} HP", new Color(0.2f, 0.8f, 0.1f));
             }
         }
     }

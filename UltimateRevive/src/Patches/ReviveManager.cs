@@ -15,28 +15,27 @@ internal class ReviveManager : MonoBehaviour
         if (key.wasPressedThisFrame)
         {
             var head = PlayerControllerPatch.grabHead;
-            var grab = PlayerControllerPatch.isGrab;
 
             var health = PlayerController.instance.playerAvatarScript.playerHealth;
-            var healthType = AccessTools.Field(typeof(PlayerHealth), "health");
-            var healthValue = (int)healthType.GetValue(health);
+            var healthField = AccessTools.Field(typeof(PlayerHealth), "health");
+            var healthValue = (int)healthField.GetValue(health);
 
             var hpCost = ConfigManager.hpCost.Value;
 
-            if (healthValue >= hpCost && healthValue >= (healthValue - hpCost) && grab)
+            if (healthValue >= hpCost && healthValue >= (healthValue - hpCost) && PlayerControllerPatch.isGrab)
             {
-                var headType = AccessTools.Field(typeof(PlayerDeathHead), "inExtractionPoint");
-                var headValue = (bool)headType.GetValue(head);
+                var inExtractionPointField = AccessTools.Field(typeof(PlayerDeathHead), "inExtractionPoint");
+                var inExtractionPoint = (bool)inExtractionPointField.GetValue(head);
 
-                if (!headValue)
+                if (!inExtractionPoint)
                 {
                     // inExtractionPoint is set true only around Revive and restored after, and the
                     // revive is skipped if the head is already in one.
-                    headType.SetValue(head, true);
+                    inExtractionPointField.SetValue(head, true);
                     head.Revive();
                     // The cost is taken only after Revive is called.
                     health.Hurt(hpCost, true);
-                    headType.SetValue(head, false);
+                    inExtractionPointField.SetValue(head, false);
                 }
             }
         }
